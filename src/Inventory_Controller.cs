@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using tank_structure;
+using static tank_structure;
 
 public static class Inventory_Controller
 {

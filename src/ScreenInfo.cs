@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using tank_structure;
+using static tank_structure;
 
 [CreateAssetMenu(fileName ="ScreenInfo", menuName ="Screen Info")]
 public class ScreenInfo : ScriptableObject {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using tank_structure;
+using static tank_structure;
 using UnityEngine.UI;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using tank_structure;
+using static tank_structure;
 using UnityEngine.UI;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;

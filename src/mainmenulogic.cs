@@ -1,5 +1,4 @@
 using UnityEngine;
-using Parameters;
 
 public class mainmenulogic : MonoBehaviour {
 

@@ -759,6 +759,13 @@ public static class tank_structure {
 		}
 	}
 
+	/// <summary>The values of Clothes.module_type.</summary>
+	public static class Module_Type {
+		public const byte BODY = 0;
+		public const byte TOWER = 1;
+		public const byte BARREL = 2;
+	}
+
 	[Serializable]
 	public abstract class Item {
 		public int rarity;
