@@ -143,8 +143,9 @@ public class lvlUp_Controller : MonoBehaviour {
     {
         if (!File.Exists(file)) return;
         FileStream f = File.Open(file, FileMode.Open);
-        object[] rable = (object[])new BinaryFormatter().Deserialize(f);
-        free_level = (int)rable[1];
+        BinaryReader rable = new BinaryReader(f);
+        rable.ReadInt32();
+        free_level = rable.ReadInt32();
         f.Close();
     }
 
