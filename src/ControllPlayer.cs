@@ -29,6 +29,7 @@ public class ControllPlayer : MonoBehaviour
     cam = Camera.main;
     myTank = new tank_structure.Tank(gameObject, this);
     myTank.LoadFromFile(Application.dataPath + "\\player.save");
+    myTank.lProperty.UpdateProperty(myTank.stats, myTank.pstats);
     camT = cam.transform;
     myTank.make_GotDie += restart;
     myBar = (Instantiate(Resources.Load("PLAYERBAR")) as GameObject).GetComponent<AI_TankBar>();
