@@ -12,7 +12,7 @@ namespace Tests
   /// <summary>Opens a scene as the start does, in a fresh Application.dataPath, and runs its commands.</summary>
   static class G
   {
-    public static void Open(string scene, int seed = 1, bool keepSaves = false)
+    public static void Open(string scene, int seed = 2, bool keepSaves = false)
     {
       if (!keepSaves)
       {
