@@ -75,7 +75,6 @@ namespace UnityEngine
     public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
     public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
     public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-    public override string ToString() { return $"({x:F2}, {y:F2})"; }
   }
 
   [Serializable]
@@ -100,7 +99,6 @@ namespace UnityEngine
     public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
     public static Vector3 operator *(float d, Vector3 a) { return a * d; }
     public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-    public override string ToString() { return $"({x:F2}, {y:F2}, {z:F2})"; }
   }
 
   [Serializable]
@@ -174,7 +172,6 @@ namespace UnityEngine
       t = Mathf.Clamp01(t);
       return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
     }
-    public override string ToString() { return $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})"; }
   }
 
   [Serializable]

@@ -112,7 +112,6 @@ namespace UnityEngine
     public int layer;
     internal bool activeSelf = true;
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name) : this(name, false, true) { }
     /// <summary>With RectTransform among the types, the object gets a RectTransform, as in Unity.</summary>
     public GameObject(string name, params Type[] types) : this(name, types.Contains(typeof(RectTransform)), true)
@@ -129,7 +128,6 @@ namespace UnityEngine
     }
 
     public Transform transform { get { return (Transform)components[0]; } }
-    public GameObject gameObject { get { return this; } }
     public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
     public void SetActive(bool value) { activeSelf = value; }
 
@@ -183,7 +181,6 @@ namespace UnityEngine
     public string tag { get { return gameObject.tag; } }
     public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
     public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-    public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
     public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
     public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
@@ -200,8 +197,6 @@ namespace UnityEngine
     public Vector3 localScale = Vector3.one;
 
     public Transform parent { get { return _parent; } set { SetParent(value); } }
-    public int childCount { get { return children.Count; } }
-    public Transform GetChild(int i) { return children[i]; }
 
     public Vector3 TransformPoint(Vector3 p)
     {
@@ -302,7 +297,6 @@ namespace UnityEngine
 
   public static class Debug
   {
-    public static void Log(object message) { Console.WriteLine(message); }
     public static void LogError(object message) { Console.WriteLine(message); }
   }
 

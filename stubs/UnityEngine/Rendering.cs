@@ -72,12 +72,10 @@ namespace UnityEngine
     }
   }
 
-  /// <summary>A blank placeholder sprite, or a part of a texture.</summary>
+  /// <summary>A blank placeholder: nothing is drawn.</summary>
   public class Sprite : Object
   {
-    public Texture2D texture;
-    public Rect rect;
-    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
   }
 
   public class SpriteRenderer : Component
@@ -97,7 +95,6 @@ namespace UnityEngine
   public class AudioSource : Behaviour
   {
     public AudioClip clip;
-    public bool isPlaying { get; private set; }
-    public void Play() { isPlaying = true; }
+    public void Play() { }
   }
 }
