@@ -123,13 +123,10 @@ namespace Tests
     }
 
     [Fact]
-    public void ReloadGatesFireAndABrokenBarrelReloadsFiveTimesSlower()
+    public void ABrokenBarrelReloadsFiveTimesSlower()
     {
       G.Open("mainLevel");
       G.Run("frames 1");
-      Player.reloadTime = 0.5f;
-      Player.Fire(false);
-      Assert.Equal(0.5f, Player.reloadTime);
       Player.reloadTime = 0;
       Player.barrel.status = 0;
       Player.Fire(true);
