@@ -48,15 +48,14 @@ namespace Play
         case "click":
           var g = Active(w[1]).ElementAtOrDefault(w.Length > 2 ? int.Parse(w[2]) : 0);
           if (g == null) { output.WriteLine("no " + w[1]); break; }
-          foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData());
-          foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData());
+          Pointer(g, true);
+          Pointer(g, false);
           g.GetComponent<Button>()?.onClick.Invoke();
           break;
         case "pointer":
           var p = Active(w[1]).FirstOrDefault();
           if (p == null) { output.WriteLine("no " + w[1]); break; }
-          if (w[2] == "down") foreach (var h in p.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData());
-          else foreach (var h in p.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData());
+          Pointer(p, w[2] == "down");
           break;
         case "dump":
           foreach (var o in Engine.objects.Where(o => o.activeInHierarchy)) output.WriteLine(Dump(o));
@@ -65,6 +64,12 @@ namespace Play
           output.WriteLine("unknown command: " + line);
           break;
       }
+    }
+
+    static void Pointer(GameObject g, bool down)
+    {
+      if (down) foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData());
+      else foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(new PointerEventData());
     }
 
     static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

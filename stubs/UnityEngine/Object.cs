@@ -19,7 +19,6 @@ namespace UnityEngine
     public static implicit operator bool(Object o) { return !Dead(o); }
     public override bool Equals(object o) { return ReferenceEquals(this, o) || o == null && destroyed; }
     public override int GetHashCode() { return base.GetHashCode(); }
-    public override string ToString() { return name; }
 
     /// <summary>Copies a GameObject with its children and components, named "X(Clone)"; references
     /// inside the copied hierarchy point at the copy.</summary>
