@@ -27,7 +27,8 @@ public static class Inventory_Controller
             Tank tn = tank;
             g.GetComponent<Button>().onClick.AddListener(delegate {
                 tank.inventory[j].Use(tn);
-                tank.mustUse[(int)(tank.inventory[j] as Clothes).module_type] = j;
+                if (tank.inventory[j] is Clothes)
+                    tank.mustUse[(int)(tank.inventory[j] as Clothes).module_type] = j;
                 cntr.lSel_upd();
             });
             Button[] bts = g.GetComponentsInChildren<Button>();
@@ -47,7 +48,7 @@ public static class Inventory_Controller
             Image[] imgs = g.GetComponentsInChildren<Image>();
             foreach (var k in imgs)
             {
-                switch ((tank.inventory[j] as Clothes).module_type)
+                switch ((tank.inventory[j] as Clothes)?.module_type)
                 {
                     case Module_Type.BODY:
                         if (k.name == "body_i")

@@ -97,6 +97,7 @@ namespace Tests
         extra.Randomize(0);
         extra.buffs = new Buff[] { new Poison { time = 90, strength = 0.5f, rarity = 2 }, new ChangeSize { infinity = true, strength = 1.1f, rarity = 5 } };
         t.inventory.Add(extra);
+        t.inventory.Add(new UnUsable { name = "junk" });
       });
       var tank = lvlUp_Controller.myTank;
       var rare = tank_structure.load_rarearc.col_byRare;
@@ -111,8 +112,10 @@ namespace Tests
       Assert.Same(extra.get_image, tank.body.current.sprite);
       Assert.Equal(extra.s.BodyArmor, tank.stats.BodyArmor);
       items = G.All("invEl(Clone)");
-      Assert.Equal(4, items.Length);
+      Assert.Equal(5, items.Length);
       Assert.Equal(1, items[3].GetComponentsInChildren<Image>().First(i => i.name == "body_i").color.a);
+      G.Run("click invEl(Clone) 4", "frames 1");
+      Assert.Equal(new[] { 3, 1, 2 }, tank.mustUse);
 
       G.Run("click aboutB 3", "frames 1");
       Assert.Single(G.All("armorPanel"));
