@@ -1063,10 +1063,10 @@ public static class tank_structure {
 				return;
 			demoInterval = interval * (1 - strength);
 
-			if (up && tank.body.status > 100)
+			if (!up && tank.body.status > 100)
 				return;
 
-			if (tank.tower.status > 100 && tank.barrel.status > 100)
+			if (up && tank.tower.status > 100 && tank.barrel.status > 100)
 				return ;
 
 			tank.GotDamageFree (damage * strength, up);
@@ -1189,7 +1189,7 @@ public static class tank_structure {
 		}
 
 		public override string get_descr(Tank tank) {
-			return string.Format ("{0} all buffs by {1:F2} ({2:F2}) percent on start", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k * 100), Mathf.Abs (k * strength * 100));
+			return string.Format ("{0} all buffs by {1:F2} ({2:F2}) percent on start", k >= 1 ? "Increase" : "Decrease", Mathf.Abs ((k - 1) * 100), Mathf.Abs ((k - 1) * strength * 100));
 		}
 
 		public override void initiate() {
@@ -1206,9 +1206,10 @@ public static class tank_structure {
 			already_do = true;
 
 			foreach (var b in tank.buffs)
-				b.strength *= k * strength;
+				if (b != this)
+					b.strength *= 1 + (k - 1) * strength;
 
-			load_screeninfo.Make_BuffUse (get_name (), string.Format ("{0} all buffs by {1:F1}%", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k) * strength * 100), tank, 5);
+			load_screeninfo.Make_BuffUse (get_name (), string.Format ("{0} all buffs by {1:F1}%", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k - 1) * strength * 100), tank, 5);
 
 		}
 
@@ -1232,7 +1233,7 @@ public static class tank_structure {
 		}
 
 		public override string get_descr(Tank tank) {
-			return string.Format ("{0} all module status by {1:F2} ({2:F2}) percent on start", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k * 100), Mathf.Abs (k * strength * 100));
+			return string.Format ("{0} all module status by {1:F2} ({2:F2}) percent on start", k >= 1 ? "Increase" : "Decrease", Mathf.Abs ((k - 1) * 100), Mathf.Abs ((k - 1) * strength * 100));
 		}
 
 		public override void initiate() {
@@ -1248,11 +1249,11 @@ public static class tank_structure {
 				return;
 			already_do = true;
 
-			tank.body.status *= k * strength;
-			tank.tower.status *= k * strength;
-			tank.barrel.status *= k * strength;
+			tank.body.status *= 1 + (k - 1) * strength;
+			tank.tower.status *= 1 + (k - 1) * strength;
+			tank.barrel.status *= 1 + (k - 1) * strength;
 
-			load_screeninfo.Make_BuffUse (get_name (), string.Format ("{0} all module status by {1:F1}%", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k) * strength * 100), tank, 5);
+			load_screeninfo.Make_BuffUse (get_name (), string.Format ("{0} all module status by {1:F1}%", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k - 1) * strength * 100), tank, 5);
 
 		}
 
@@ -1276,7 +1277,7 @@ public static class tank_structure {
 		}
 
 		public override string get_descr(Tank tank) {
-			return string.Format ("{0} {3} module status by {1:F2} ({2:F2}) percent on start", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k * 100), Mathf.Abs (k * strength * 100), module_type == 0 ? "hull" : module_type == 1 ? "turret" : "barrel");
+			return string.Format ("{0} {3} module status by {1:F2} ({2:F2}) percent on start", k >= 1 ? "Increase" : "Decrease", Mathf.Abs ((k - 1) * 100), Mathf.Abs ((k - 1) * strength * 100), module_type == 0 ? "hull" : module_type == 1 ? "turret" : "barrel");
 		}
 
 		public override void initiate() {
@@ -1294,15 +1295,15 @@ public static class tank_structure {
 			already_do = true;
 
 			switch (module_type) {
-			case 0: tank.body.status *= k * strength;
+			case 0: tank.body.status *= 1 + (k - 1) * strength;
 				break;
-			case 1: tank.tower.status *= k * strength;
+			case 1: tank.tower.status *= 1 + (k - 1) * strength;
 				break;
-			case 2: tank.barrel.status *= k * strength;
+			case 2: tank.barrel.status *= 1 + (k - 1) * strength;
 				break;
 			}
 
-			load_screeninfo.Make_BuffUse (get_name (), string.Format ("{0} {2} module status by {1:F1}%", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k) * strength * 100, module_type == 0 ? "hull" : module_type == 1 ? "turret" : "barrel"), tank, 5);
+			load_screeninfo.Make_BuffUse (get_name (), string.Format ("{0} {2} module status by {1:F1}%", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k - 1) * strength * 100, module_type == 0 ? "hull" : module_type == 1 ? "turret" : "barrel"), tank, 5);
 
 		}
 
@@ -1403,6 +1404,8 @@ public static class tank_structure {
 		}
 
 		public void getD(Tank t) {
+			if (t.me == null)
+				return;
 			t.GotDamageFree (k * strength * healPoints, true);
 			t.GotDamageFree (k * strength * healPoints, false);
 			load_screeninfo.Make_BuffUse (get_name (), string.Format ("{0:F1} points", Mathf.Abs (k) * strength * healPoints), TankS, 5);

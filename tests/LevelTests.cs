@@ -170,6 +170,43 @@ namespace Tests
     }
 
     [Fact]
+    public void BuffsKeepToTheirModulesScaleByStrengthAndSpareADeadAttacker()
+    {
+      G.Open("mainLevel");
+      G.Run("frames 1");
+      var e = FirstEnemy();
+      var attacker = G.Each<enemy_AI>().SelectMany(s => s.myAI._tanks).Select(u => u._tank).First(t => t != e);
+      attacker.GotDie(attacker);
+      G.Run("frames 1");
+      new ReturnDamage { k = 1, strength = 1, healPoints = 1e6f }.DO(e);
+      float souls = Player.souls;
+      e.GotDamage(new BulletData { damage = 1, fromWho = attacker }, false);
+      Assert.Equal(souls, Player.souls);
+
+      e.body.status = 150; e.tower.status = e.barrel.status = 50;
+      new Poison { damage = -10, strength = 1, interval = 5, up = false }.DO(e);
+      Assert.Equal(150, e.body.status);
+      new Poison { damage = -10, strength = 1, interval = 5, up = true }.DO(e);
+      Assert.True(e.tower.status > 50);
+      e.body.status = 50; e.tower.status = e.barrel.status = 150;
+      new Poison { damage = -10, strength = 1, interval = 5, up = false }.DO(e);
+      Assert.True(e.body.status > 50);
+
+      e.body.status = e.tower.status = e.barrel.status = 100;
+      new IncreaseStatus { k = 1.5f, strength = 0.4f }.DO(e);
+      Assert.All(new[] { e.body.status, e.tower.status, e.barrel.status }, v => Assert.Equal(120, v, 3));
+      new IncreaseStatus2 { k = 1.5f, strength = 0.4f, module_type = 1 }.DO(e);
+      Assert.Equal(144, e.tower.status, 3);
+      var other = new ChangeSize { strength = 0.5f, infinity = true };
+      var increase = new IncreaseBuffs { k = 1.1f, strength = 0.5f };
+      e.buffs.Add(other);
+      e.buffs.Add(increase);
+      increase.DO(e);
+      Assert.Equal(0.525f, other.strength, 4);
+      Assert.Equal(0.5f, increase.strength);
+    }
+
+    [Fact]
     public void ArmourReducesHullAndTurretDamage()
     {
       G.Open("mainLevel");
