@@ -220,7 +220,7 @@ public static class tank_structure {
 			bd.fromWho = this;
 			bd.up = upp;
 
-			Shoot (barrel.currentT.position + barrel.currentT.right.normalized * 0.8f , barrel.currentT.right, mParent, bd, LayerMask.NameToLayer(upp ? "topTank" : "bottomTank"));
+			Shoot (barrel.currentT.position + barrel.currentT.right.normalized * 0.8f , barrel.currentT.right, mParent, bd, 1 << LayerMask.NameToLayer(upp ? "topTank" : "bottomTank"));
 			reloadTime = lProperty.ReloadTime * ((barrel.status > 0) ? 1 : 5);
 
 			call_GotShot = this;
@@ -237,7 +237,7 @@ public static class tank_structure {
 			bd.fromWho = this;
 			bd.up = upp;
 
-			Shoot (barrel.currentT.position + barrel.currentT.right.normalized * 0.8f , barrel.currentT.right, mParent, bd, LayerMask.NameToLayer(upp ? "topTank" : "bottomTank"));
+			Shoot (barrel.currentT.position + barrel.currentT.right.normalized * 0.8f , barrel.currentT.right, mParent, bd, 1 << LayerMask.NameToLayer(upp ? "topTank" : "bottomTank"));
 
 		}
 

@@ -151,6 +151,13 @@ namespace Tests
       Assert.Contains($"-{expected:F1}", G.All("DamageText(Clone)").Select(t => t.GetComponent<UnityEngine.UI.Text>().text));
       Assert.Equal(100 * e.body.status / 100, e.myBar.bars[0].Bar[2].sizeDelta.x, 2);
 
+      foreach (var c in e.me.GetComponentsInChildren<BoxCollider2D>()) c.gameObject.layer = LayerMask.NameToLayer("topTank");
+      e.me.position = barrel.position + barrel.right * 1.8f;
+      float tower = e.tower.status;
+      Player.reloadTime = 0;
+      G.Run("button 1 down", "frames 10", "button 1 up");
+      Assert.Equal(tower, e.tower.status);
+
       int items = 0, popups = 0;
       foreach (var u in squad.myAI._tanks.ToArray())
       {
