@@ -28,11 +28,12 @@ public static class ai_structure
         {
             get
             {
-                // Raises call_dead on every read while the list is empty; with no handler,
-                // getCounter returns -1 and the result is still null.
+                // Raises call_dead once, on the first read that finds the list empty; later reads
+                // and reads with no handler get -1 from getCounter, so the result is still null.
                 if (_tanks.Count == 0 && call_dead != null)
                 {
                     call_dead();
+                    call_dead = null;
                     return null;
                 }
                 int c = getCounter();
@@ -102,7 +103,7 @@ public static class ai_structure
             {
                 return;
             }
-            offset = new Vector2(Random.Range(-1, 1), Random.Range(-1, 1));
+            offset = new Vector2(Random.Range(-1, 2), Random.Range(-1, 2));
         }
     }
 

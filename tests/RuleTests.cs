@@ -109,6 +109,10 @@ namespace Tests
       Assert.Null(ai.GetNext);
       Assert.Equal(1, dead);
 
+      var unit = new ai_structure.Unit(null);
+      var offsets = Enumerable.Range(0, 100000).Select(i => { unit.make_ChangeOffset(); return unit.offset; }).Distinct();
+      Assert.Equal(9, offsets.Count());
+
       ai.enemy_check(new Vector3(3.1f, 0));
       Assert.False(ai.alarm);
       ai.enemy_check(new Vector3(2.9f, 0));
