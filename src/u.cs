@@ -37,7 +37,7 @@ public class U : MonoBehaviour {
            return  angle; } }
 
 
-    private void FixedUpdate()
+    private void Update()
     {
         touch();
 
@@ -66,9 +66,9 @@ public class U : MonoBehaviour {
     void rotate()
     {
 
+        if (!touched) return;
         angleNow += dAngle;
         angleNow = angleNow > 70 ? 70 : (angleNow < 0 ? 0 : angleNow);
-        if (!touched) return;
         {
             gaika.localRotation = Quaternion.Euler(0, angleNow, 0);
 

@@ -47,6 +47,8 @@ namespace Tests
       Assert.Equal(70, nut.localRotation.eulerAngles.y, 2);
       G.Run("axis Mouse X 1", "button 0 up", "frames 30");
       Assert.Equal(70, nut.localRotation.eulerAngles.y, 2);
+      G.Run("axis Mouse X 0", "button 0 down", "frames 1", "button 0 up", "axis Mouse X 1");
+      Assert.Equal(70, nut.localRotation.eulerAngles.y, 2);
       G.Run("mouse 100 100", "button 0 down", "frames 30");
       Assert.Equal(70, nut.localRotation.eulerAngles.y, 2);
       G.Run("mouse 1000 560", "frames 300");
