@@ -2,8 +2,8 @@
  * Drives the player's tank. Start builds the shared static tank, loads its saved state, and
  * creates the status bar. It then hooks death to a level restart and damage to bar refreshes, and
  * starts the soul counter animation. Each physics step reads aim and movement input and eases the
- * camera toward the tank. Each frame computes the point the barrel currently points at and checks
- * the E key near the exit or the return point.
+ * camera toward the tank. Each frame computes the point the barrel currently points at, fires or
+ * parries on a press, and checks the E key near the exit or the return point.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -53,6 +53,13 @@ public class ControllPlayer : MonoBehaviour
   void Update()
   {
     barrel_lookUpdate();
+    // Presses last one frame, so they are read here and not in the fixed step.
+    if (Input.GetMouseButtonDown(0))
+      myTank.Fire(false);
+    if (Input.GetMouseButtonDown(1))
+      myTank.Fire(true);
+    if (Input.GetKeyDown(KeyCode.Q))
+      myTank.Parry();
     // E within 2 units of escape_pos goes one level deeper; E within 2 units of back_pos returns
     // to the menu path.
     if (Input.GetKeyDown(KeyCode.E))
@@ -88,12 +95,6 @@ public class ControllPlayer : MonoBehaviour
     { myTank.MoveLocal(UI_controll.aim_pos);
       myTank.MoveTo(myTank.localDir);
     }
-    if (Input.GetMouseButtonDown(0))
-      myTank.Fire(false);
-    if (Input.GetMouseButtonDown(1))
-      myTank.Fire(true);
-    if (Input.GetKeyDown(KeyCode.Q))
-      myTank.Parry();
   }
 
   void camera_controll()
