@@ -25,6 +25,7 @@ public static class tank_structure {
 		public float souls;
 		public float reloadTime;
 		private float reloadParryTime;
+		private IEnumerator reloading, buffing;
 		public int[] mustUse = new int[3];
 
 		public List<Buff> buffs = new List<Buff>();
@@ -70,8 +71,8 @@ public static class tank_structure {
 
 			InitiateStat ();
 
-			mParent.StartCoroutine (reload ());
-			mParent.StartCoroutine (buff_controll ());
+			mParent.StartCoroutine (reloading = reload ());
+			mParent.StartCoroutine (buffing = buff_controll ());
 		}
 
 		public void InitiateStat() {
@@ -409,8 +410,8 @@ public static class tank_structure {
 
 		public void GotDie(Tank who) {
 		
-			mParent.StopCoroutine (reload());
-			mParent.StopCoroutine (buff_controll ());
+			mParent.StopCoroutine (reloading);
+			mParent.StopCoroutine (buffing);
 
 			call_GotDie = who;
 
