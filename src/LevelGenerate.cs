@@ -49,7 +49,7 @@ public class LevelGenerate : MonoBehaviour
 
                 t.SetPixel(_x, _y + yOff, new Color(maxColor.r * _v, maxColor.g * _v, maxColor.b * _v, 1));
 
-                _y += _x >= max_scale ? 1 : 0;
+                _y += _x >= max_scale - 1 ? 1 : 0;
             }
 
             yOff += _y;

@@ -19,13 +19,13 @@ namespace Tests
       System.Console.SetOut(console);
       G.Run("frames 5");
       System.Console.SetOut(stdout);
-      Assert.Equal(new[] { "6.25%", "12.5%" }, console.ToString().Split('\n').Take(2).Select(l => l.Trim()));
+      Assert.Equal(new[] { "7.8125%", "15.625%" }, console.ToString().Split('\n').Take(2).Select(l => l.Trim()));
       Assert.False(File.Exists(file));
       G.Run("frames 20");
       var png = StbImageSharp.ImageResult.FromMemory(File.ReadAllBytes(file), StbImageSharp.ColorComponents.RedGreenBlueAlpha);
       Assert.Equal(4096, png.Width);
       int n = gen.max_scale;
-      var greens = Enumerable.Range(0, n * n).Where(i => i % n > 0).Select(i => png.Data[((4095 - i / n) * 4096 + i % n) * 4 + 1]).ToArray();
+      var greens = Enumerable.Range(0, n * n).Select(i => png.Data[((4095 - i / n) * 4096 + i % n) * 4 + 1]).ToArray();
       Assert.True(greens.Distinct().Count() > 20);
       Assert.All(greens, g => Assert.InRange(g, 1, Mathf.RoundToInt(gen.maxColor.g * 255)));
       var pixel = ((4095 - 10) * 4096 + 20) * 4;
