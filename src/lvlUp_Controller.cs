@@ -153,7 +153,7 @@ public class lvlUp_Controller : MonoBehaviour {
     {
         soul_cost = ((dPStat * myTank.pstats).get_Level) * 50;
         int l = dPStat.get_Level;
-        total_cost = l > free_level ? l * soul_cost : 0;
+        total_cost = l > free_level ? (l - free_level) * soul_cost : 0;
         soulText[2].text = $"FREE LEVEL\r\n{(free_level - l >= 0 ? free_level - l : 0)}";
     }
 

@@ -70,7 +70,7 @@ namespace Tests
       Assert.Equal(c.noChange, preview[0].Item2.color);
 
       G.Run("click up 5", "frames 1");
-      Assert.Equal(4 * c.soul_cost, c.total_cost);
+      Assert.Equal((4 - 3) * c.soul_cost, c.total_cost);
       Assert.Equal($"{c.total_cost} / 0", G.One("totalCost").GetComponent<Text>().text);
       G.Run("click Apply", "frames 2");
       Assert.Single(G.Each<lvlUp_Controller>());
