@@ -1637,7 +1637,7 @@ public static class tank_structure {
 			strength = UnityEngine.Random.Range (0f, .1f);
 			k = UnityEngine.Random.value * (UnityEngine.Random.value > .5 ? 1 : -1);
 			up = UnityEngine.Random.value > .5 ? true : false;
-			rarity = k >= 0 ? 5 : (int)Mathf.Round (k * 3 * (strength + .9f));
+			rarity = k >= 0 ? 5 : (int)Mathf.Round (-k * 3 * (strength + .9f));
 		}
 
 		public override void DO(Tank tank) {
