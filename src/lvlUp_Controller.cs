@@ -142,7 +142,7 @@ public class lvlUp_Controller : MonoBehaviour {
     void load_freeLevel(string file)
     {
         if (!File.Exists(file)) return;
-        FileStream f = File.Open(file, FileMode.Open);
+        using FileStream f = File.Open(file, FileMode.Open);
         BinaryReader rable = new BinaryReader(f);
         rable.ReadInt32();
         free_level = rable.ReadInt32();

@@ -140,7 +140,7 @@ public static class tank_structure {
 			}
 
 
-			FileStream stream = File.Open (file, FileMode.Open);
+			using FileStream stream = File.Open (file, FileMode.Open);
 
 			BinaryFormatter binaryFormatter = new BinaryFormatter ();
 			object[] all = (object[])binaryFormatter.Deserialize (stream);
