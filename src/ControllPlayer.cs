@@ -79,7 +79,7 @@ public class ControllPlayer : MonoBehaviour
   void restart(tank_structure.Tank tank)
   {
     StopAllCoroutines();
-    LeveslLogic.RestartLevel();
+    LevelsLogic.RestartLevel();
   }
 
   void controll()

@@ -24,6 +24,6 @@ public class deathScreen : MonoBehaviour
 
     void load()
     {
-        LeveslLogic.LoadMain();
+        LevelsLogic.LoadMain();
     }
 }

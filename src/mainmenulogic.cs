@@ -4,7 +4,7 @@ public class mainmenulogic : MonoBehaviour {
 
     public void play()
     {
-        LeveslLogic.LoadMain();
+        LevelsLogic.LoadMain();
     }
 
 

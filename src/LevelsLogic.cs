@@ -5,7 +5,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public static class LeveslLogic
+public static class LevelsLogic
 {
   public static void RestartLevel()
   {
