@@ -13,11 +13,11 @@ public class enemy_AI : MonoBehaviour
 {
   public ai_structure.TankAI myAI;
   Transform player;
-  bool playbe;
+  bool started;
 
   public void MakeStart()
   {
-    playbe = true;
+    started = true;
     myAI = new ai_structure.TankAI(gameObject);
     // The int upper bound is exclusive, so the squad has 1 to 4 tanks.
     int cnt = UnityEngine.Random.Range(1, 5);
@@ -44,7 +44,7 @@ public class enemy_AI : MonoBehaviour
 
   void Update()
   {
-    if (!playbe)
+    if (!started)
       return;
     if (player == null)
     {
@@ -55,7 +55,7 @@ public class enemy_AI : MonoBehaviour
   }
   void FixedUpdate()
   {
-    if (!playbe)
+    if (!started)
       return;
     if (player == null)
     {

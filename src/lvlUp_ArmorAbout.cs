@@ -28,7 +28,7 @@ public class lvlUp_ArmorAbout : MonoBehaviour {
 
         for (int i =0;i<item.buffs.Length; i++)
         {
-            GameObject g = Object.Instantiate(get_buffa) as GameObject;
+            GameObject g = Object.Instantiate(get_buff_about) as GameObject;
             g.transform.SetParent(buff_parent, false);
            Text[] texts =  g.GetComponentsInChildren<Text>();
             foreach(var t in texts)
@@ -60,7 +60,7 @@ public class lvlUp_ArmorAbout : MonoBehaviour {
         objOff.SetActive(false);
     }
 
-    Object get_buffa
+    Object get_buff_about
     {
         get
         {

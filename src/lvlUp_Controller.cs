@@ -143,9 +143,9 @@ public class lvlUp_Controller : MonoBehaviour {
     {
         if (!File.Exists(file)) return;
         using FileStream f = File.Open(file, FileMode.Open);
-        BinaryReader rable = new BinaryReader(f);
-        rable.ReadInt32();
-        free_level = rable.ReadInt32();
+        BinaryReader reader = new BinaryReader(f);
+        reader.ReadInt32();
+        free_level = reader.ReadInt32();
         f.Close();
     }
 

@@ -44,8 +44,8 @@ public static class tank_structure {
 
 			me.name = "tank";
 		
-			var aall = me.GetComponentsInChildren<SpriteRenderer> ();
-			foreach (var a in aall) {
+			var renderers = me.GetComponentsInChildren<SpriteRenderer> ();
+			foreach (var a in renderers) {
 				switch (a.name) {
 				case "tank":
 					body = new Module (a);
@@ -164,8 +164,8 @@ public static class tank_structure {
 			stream.Close (); 
 		}
 
-		public void GiveSoul(float hm) {
-			float delt = Mathf.Round (hm * lProperty.AllMultiple);
+		public void GiveSoul(float amount) {
+			float delt = Mathf.Round (amount * lProperty.AllMultiple);
 			souls += delt;
 
 			call_GotSouls = delt;
@@ -903,21 +903,21 @@ public static class tank_structure {
 				allbuffs = l;
 			}
 
-			var newLo = new List<Buff> ();
+			var candidates = new List<Buff> ();
 			for (int i = 0; i < allbuffs.Count; i++) {
 				for (int j = 0; j < 10; j++) {
-					newLo.Add ((Buff)allbuffs [i].Clone ());
+					candidates.Add ((Buff)allbuffs [i].Clone ());
 				}
 			}
 
-			foreach (var i in newLo)
+			foreach (var i in candidates)
 				i.initiate ();
 
 			List<List<Buff>> lists  = new List<List<Buff>> ();
 
 			for (int i = 0; i < 6; i++) {
 				var l= new List<Buff> ();
-				foreach (var b in newLo) {
+				foreach (var b in candidates) {
 					if (b.rarity == i) {
 						l.Add (b);
 					}
@@ -2048,11 +2048,11 @@ public static class tank_structure {
 					t.TANK.GotDamage (bd, bd.up);
 				}
 
-				var ghj = get_explode;
-				ghj.transform.position = h.point;
-				ghj.transform.rotation = Quaternion.Euler (0, 0, Mathf.Atan2 (-bd.t.right.y, -bd.t.right.x) * Mathf.Rad2Deg);
+				var explosion = get_explode;
+				explosion.transform.position = h.point;
+				explosion.transform.rotation = Quaternion.Euler (0, 0, Mathf.Atan2 (-bd.t.right.y, -bd.t.right.x) * Mathf.Rad2Deg);
 
-				MonoBehaviour.Destroy (ghj, 1);
+				MonoBehaviour.Destroy (explosion, 1);
 				MonoBehaviour.Destroy (bd.t.gameObject);
 			}
 			yield return new WaitForFixedUpdate ();
