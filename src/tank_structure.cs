@@ -856,22 +856,22 @@ public static class tank_structure {
 
 		private void randomize_LikeABody() {
 			s.BodyArmor= UnityEngine.Random.Range(1f, 100f);
-			float soul = (float)s.BodyArmor / 100F;
-			s.BodyMass = UnityEngine.Random.Range(1 + 40 * (soul/2), 50 * soul) * (1.2f - rarity / 3f);
+			float armor = s.BodyArmor / 100F;
+			s.BodyMass = UnityEngine.Random.Range(1 + 40 * (armor/2), 50 * armor) * (1.2f - rarity / 3f);
 			s.BodyMass = s.BodyMass > 50 ? 50 : s.BodyMass;
 		}
 
 		private void randomize_LikeATower() {
 			s.TowerArmor= UnityEngine.Random.Range(1f, 100f);
-			float soul = (float)s.TowerArmor / 100F;
-			s.TowerMass = UnityEngine.Random.Range(1 + 5*(soul/2), 10 * soul) * (1.2f - rarity / 3f);
+			float armor = s.TowerArmor / 100F;
+			s.TowerMass = UnityEngine.Random.Range(1 + 5*(armor/2), 10 * armor) * (1.2f - rarity / 3f);
 			s.TowerMass = s.TowerMass > 15 ? 15 : s.TowerMass;
 		}
 
 		private void randomize_LikeABarrel() {
 			s.BarrelArmor= UnityEngine.Random.Range(1f, 100f);
-			float soul = (float)s.BarrelArmor / 100F;
-			s.BarrelMass = UnityEngine.Random.Range(1 + 2*(soul/2), 5 * soul) * (1.2f - rarity / 3f);
+			float armor = s.BarrelArmor / 100F;
+			s.BarrelMass = UnityEngine.Random.Range(1 + 2*(armor/2), 5 * armor) * (1.2f - rarity / 3f);
 			s.BarrelMass = s.BarrelMass > 15 ? 15 : s.BarrelMass;
 		}
 
@@ -1399,12 +1399,12 @@ public static class tank_structure {
 				return;
 			already_do = true;
 
-			tank.make_GotDamage += getD;
+			tank.make_GotDamage += gotHit;
 
 			TankS = tank;
 		}
 
-		public void getD(Tank t) {
+		public void gotHit(Tank t) {
 			if (t.me == null)
 				return;
 			t.GotDamageFree (k * strength * healPoints, true);
@@ -1593,10 +1593,10 @@ public static class tank_structure {
 			already_do = true;
 
 			TankS = tank;
-			tank.make_GotSouls += getD;
+			tank.make_GotSouls += gotSouls;
 		}
 
-		public void getD(float d) {
+		public void gotSouls(float d) {
 			float f = d * k * strength*soulCount;
 			TankS.souls += f;
 
@@ -1646,10 +1646,10 @@ public static class tank_structure {
 			already_do = true;
 
 			TankS = tank;
-			tank.make_GotSouls += getD;
+			tank.make_GotSouls += gotSouls;
 		}
 
-		public void getD(float d) {
+		public void gotSouls(float d) {
 			float f = d * k * strength;
 			TankS.GotDamageFree (f, up);
 
@@ -1695,10 +1695,10 @@ public static class tank_structure {
 			already_do = true;
 
 			TankS = tank;
-			tank.make_GotDamage += getD;
+			tank.make_GotDamage += gotHit;
 		}
 
-		public void getD(Tank t) {
+		public void gotHit(Tank t) {
 			if (UnityEngine.Random.value > strength)
 				return;
 			TankS.reloadTime = 0;
@@ -1744,11 +1744,11 @@ public static class tank_structure {
 			already_do = true;
 
 			TankS = tank;
-			tank.make_GotDamage += getD;
+			tank.make_GotDamage += gotHit;
 		}
 
 
-		public void getD(Tank t) {
+		public void gotHit(Tank t) {
 			float f = 500 * strength;
 			TankS.GiveSoul (f);
 
@@ -1960,10 +1960,10 @@ public static class tank_structure {
 			already_do = true;
 
 			TankS = tank;
-			tank.make_GotShot += gotHit;
+			tank.make_GotShot += gotShot;
 		}
 
-		void gotHit(Tank tank) {
+		void gotShot(Tank tank) {
 			if (UnityEngine.Random.value > strength)
 				return;
 
