@@ -28,7 +28,7 @@ public static class Inventory_Controller
             g.GetComponent<Button>().onClick.AddListener(delegate {
                 tank.inventory[j].Use(tn);
                 if (tank.inventory[j] is Clothes)
-                    tank.mustUse[(int)(tank.inventory[j] as Clothes).module_type] = j;
+                    tank.mustUse[(tank.inventory[j] as Clothes).module_type] = j;
                 cntr.lSel_upd();
             });
             Button[] bts = g.GetComponentsInChildren<Button>();

@@ -43,7 +43,7 @@ public class LevelGenerate : MonoBehaviour
             {
                 int _x = x - (max_scale * _y);
 
-                float _v = Mathf.PerlinNoise((float)_x / (float)(max_scale) * perilScale, ((float)_y + yOff) / (float)(max_scale) * perilScale);
+                float _v = Mathf.PerlinNoise((float)_x / max_scale * perilScale, ((float)_y + yOff) / max_scale * perilScale);
 
                 _v = Mathf.Pow(_v, k_Pow);
 
@@ -54,7 +54,7 @@ public class LevelGenerate : MonoBehaviour
 
             yOff += _y;
 
-            Debug.LogError((((float)yOff / (float)max_scale) * 100) + "%");
+            Debug.LogError((((float)yOff / max_scale) * 100) + "%");
         }
 
         t.Apply();

@@ -22,9 +22,9 @@ public class lvlUp_ArmorAbout : MonoBehaviour {
         foreach (var g in all_buffs)
             Object.Destroy(g);
         all_buffs.Clear();
-        armor_bars[(int)Module_Type.BODY].sizeDelta = new Vector2(43.62f * (item.s.BodyArmor / 100f),28.125f);
-        armor_bars[(int)Module_Type.TOWER].sizeDelta = new Vector2(43.62f * (item.s.TowerArmor / 100f), 28.125f);
-        armor_bars[(int)Module_Type.BARREL].sizeDelta = new Vector2(43.62f * (item.s.BarrelArmor / 100f), 28.125f);
+        armor_bars[Module_Type.BODY].sizeDelta = new Vector2(43.62f * (item.s.BodyArmor / 100f),28.125f);
+        armor_bars[Module_Type.TOWER].sizeDelta = new Vector2(43.62f * (item.s.TowerArmor / 100f), 28.125f);
+        armor_bars[Module_Type.BARREL].sizeDelta = new Vector2(43.62f * (item.s.BarrelArmor / 100f), 28.125f);
 
         for (int i =0;i<item.buffs.Length; i++)
         {

@@ -813,13 +813,13 @@ public static class tank_structure {
 			get {
 				var p = image_combiner.get_mainA;
 
-				var i = p.All_Modules [(int)type].Body;
+				var i = p.All_Modules [type].Body;
 				switch (module_type) {
 					case 1:
-						i = p.All_Modules [(int)type].Tower;
+						i = p.All_Modules [type].Tower;
 						break;
 					case 2:
-						i = p.All_Modules [(int)type].Barrel;
+						i = p.All_Modules [type].Barrel;
 						break;
 				
 				}
@@ -1826,7 +1826,7 @@ public static class tank_structure {
 			infinity = true;
 			strength = UnityEngine.Random.value;
 			shot_count = UnityEngine.Random.Range (1, 4);
-			rarity = (int)Mathf.Round(3 * Mathf.Pow(strength, 0.5f) * ((float)shot_count / 3f) );
+			rarity = (int)Mathf.Round(3 * Mathf.Pow(strength, 0.5f) * (shot_count / 3f) );
 		}
 
 		public override void DO(Tank tank) {
