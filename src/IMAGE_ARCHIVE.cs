@@ -25,7 +25,6 @@ public class IMAGE_ARCHIVE : ScriptableObject
   public Object AudioObject;
   public Transform Get_FireObject()
   {
-    GameObject source = Instantiate(AudioObject) as GameObject;
-    return source.transform;
+    return (Instantiate(AudioObject) as GameObject).transform;
   }
 }

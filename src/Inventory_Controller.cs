@@ -24,9 +24,8 @@ public static class Inventory_Controller
             g.GetComponentInChildren<Text>().text = tank.inventory[i].name;
             g.GetComponentInChildren<Text>().color = load_rarearc.col_byRare[tank.inventory[i].rarity];
             int j = i;
-            Tank tn = tank;
             g.GetComponent<Button>().onClick.AddListener(delegate {
-                tank.inventory[j].Use(tn);
+                tank.inventory[j].Use(tank);
                 if (tank.inventory[j] is Clothes)
                     tank.mustUse[(tank.inventory[j] as Clothes).module_type] = j;
                 cntr.lSel_upd();

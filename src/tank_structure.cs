@@ -878,30 +878,26 @@ public static class tank_structure {
 		private void randomize_buffs() {
 			var v = new List<Buff> ();
 
-			List<Buff> allbuffs;
-			{
-				var l = new List<Buff> ();
-				l.Add (new Poison ());
-				l.Add (new AutoShoot ());
-				l.Add (new AutoParry ());
-				l.Add (new IncreaseBuffs ());
-				l.Add (new IncreaseStatus ());
-				l.Add (new IncreaseStatus2 ());
-				l.Add (new GiveRandomClothes ());
-				l.Add (new ReturnDamage ());
-				l.Add (new ChangeSize ());
-				l.Add (new IncreaseStat ());
-				l.Add (new ColorSet ());
-				l.Add (new IncreaseSouls ());
-				l.Add (new HealSouls ());
-				l.Add (new ResetReload ());
-				l.Add (new StealSouls ());
-				l.Add (new MassUp ());
-				l.Add (new HitReact ());
-				l.Add (new Fear ());
-				l.Add (new NextFire ());
-				allbuffs = l;
-			}
+			var allbuffs = new List<Buff> ();
+			allbuffs.Add (new Poison ());
+			allbuffs.Add (new AutoShoot ());
+			allbuffs.Add (new AutoParry ());
+			allbuffs.Add (new IncreaseBuffs ());
+			allbuffs.Add (new IncreaseStatus ());
+			allbuffs.Add (new IncreaseStatus2 ());
+			allbuffs.Add (new GiveRandomClothes ());
+			allbuffs.Add (new ReturnDamage ());
+			allbuffs.Add (new ChangeSize ());
+			allbuffs.Add (new IncreaseStat ());
+			allbuffs.Add (new ColorSet ());
+			allbuffs.Add (new IncreaseSouls ());
+			allbuffs.Add (new HealSouls ());
+			allbuffs.Add (new ResetReload ());
+			allbuffs.Add (new StealSouls ());
+			allbuffs.Add (new MassUp ());
+			allbuffs.Add (new HitReact ());
+			allbuffs.Add (new Fear ());
+			allbuffs.Add (new NextFire ());
 
 			var candidates = new List<Buff> ();
 			for (int i = 0; i < allbuffs.Count; i++) {
@@ -2081,21 +2077,14 @@ public static class tank_structure {
 	private static UnityEngine.Object load_tank { get { _tank = _tank == null ? Resources.Load ("tank") : _tank; return _tank; } }
 
 	public static Tank get_tank(MonoBehaviour m) {
-		var g = load_tank;
-		var tkn = MonoBehaviour.Instantiate (g) as GameObject;
-
-		var t = new Tank (tkn, m);
-		return t;
+		return new Tank (MonoBehaviour.Instantiate (load_tank) as GameObject, m);
 	}
 
 	private static UnityEngine.Object load_fireShot { get { fireShot = fireShot == null ? Resources.Load ("fireShot") : fireShot; return fireShot; } }
 
 	public static GameObject get_fireShot {
 		get {
-			var g = load_fireShot;
-			var gg = MonoBehaviour.Instantiate (g) as GameObject;
-
-			return gg;
+			return MonoBehaviour.Instantiate (load_fireShot) as GameObject;
 		}
 	}
 
@@ -2103,10 +2092,7 @@ public static class tank_structure {
 
 	public static GameObject get_explode {
 		get {
-			var g = load_explode;
-			var gg = MonoBehaviour.Instantiate (g) as GameObject;
-
-			return gg;
+			return MonoBehaviour.Instantiate (load_explode) as GameObject;
 		}
 	}
 
@@ -2114,10 +2100,7 @@ public static class tank_structure {
 
 	public static GameObject get_parry {
 		get {
-			var g = load_parry;
-			var gg = MonoBehaviour.Instantiate (g) as GameObject;
-
-			return gg;
+			return MonoBehaviour.Instantiate (load_parry) as GameObject;
 		}
 	}
 
