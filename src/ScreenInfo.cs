@@ -125,7 +125,7 @@ public class ScreenInfo : ScriptableObject {
                 if (ControllPlayer.myTank.me.gameObject == null) continue;
 
          t.t.position = Vector3.Lerp(t.t.position, t.t.position + t.dir, 12 * Time.deltaTime);
-                t.t.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(Camera.main.transform.right.y,Camera.main.transform.right.x) * 57.29578f);
+                t.t.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(Camera.main.transform.right.y,Camera.main.transform.right.x) * Mathf.Rad2Deg);
                 t.life_Time -= Time.deltaTime;
                 if(t.life_Time < 0)
                 {
