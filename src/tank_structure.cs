@@ -111,19 +111,19 @@ public static class tank_structure {
 
 		public void FillInventory() {
 			Clothes i = new Clothes ();
-			i.Randomize (0);
+			i.Randomize (Module_Type.BODY);
 
 			inventory.Add (i);
 			i.Use (this);
 
 			i = new Clothes ();
-			i.Randomize (1);
+			i.Randomize (Module_Type.TOWER);
 
 			inventory.Add (i);
 			i.Use (this);
 
 			i = new Clothes ();
-			i.Randomize (2);
+			i.Randomize (Module_Type.BARREL);
 
 			inventory.Add (i);
 			i.Use (this);
@@ -789,13 +789,13 @@ public static class tank_structure {
 		public override void Use(tank_structure.Tank tank) {
 
 			switch(module_type) {
-				case 0:
+				case Module_Type.BODY:
 					tank.body.current.sprite = get_image;
 					break;
-				case 1:
+				case Module_Type.TOWER:
 					tank.tower.current.sprite = get_image;
 					break;
-				case 2:
+				case Module_Type.BARREL:
 					tank.barrel.current.sprite = get_image;
 					break;
 			}
@@ -815,10 +815,10 @@ public static class tank_structure {
 
 				var i = p.All_Modules [type].Body;
 				switch (module_type) {
-					case 1:
+					case Module_Type.TOWER:
 						i = p.All_Modules [type].Tower;
 						break;
-					case 2:
+					case Module_Type.BARREL:
 						i = p.All_Modules [type].Barrel;
 						break;
 				
@@ -837,13 +837,13 @@ public static class tank_structure {
 
 		
 			switch (module_type) {
-				case 0:
+				case Module_Type.BODY:
 					randomize_LikeABody ();
 					break;
-				case 1:
+				case Module_Type.TOWER:
 					randomize_LikeATower ();
 					break;
-				case 2:
+				case Module_Type.BARREL:
 					randomize_LikeABarrel ();
 					break;
 		
@@ -933,11 +933,11 @@ public static class tank_structure {
 				v.Add (lists [k] [j]);
 				lists[k].RemoveAt (j );
 			}
-			if (module_type == 1&& UnityEngine.Random.value < .1f) {
+			if (module_type == Module_Type.TOWER&& UnityEngine.Random.value < .1f) {
 		
 				v.Add(new LiminRotate(){type = 1, angle = UnityEngine.Random.Range(1, 2 * (rarity + 1)), infinity = true});
 			
-			} else  if (module_type == 2) {
+			} else  if (module_type == Module_Type.BARREL) {
 				v.Add(new LiminRotate(){type = 0, angle = UnityEngine.Random.Range(1, 4 * (rarity + 1)), infinity = true});
 			}
 			
@@ -948,13 +948,13 @@ public static class tank_structure {
 		private void randomize_name() {
 			float m = 0;
 			switch(module_type) {
-				case 0:
+				case Module_Type.BODY:
 					m = s.BodyMass;
 					break;
-				case 1:
+				case Module_Type.TOWER:
 					m = s.TowerMass;
 					break;
-				case 2:
+				case Module_Type.BARREL:
 					m = s.BarrelMass;
 					break;
 				
@@ -1274,7 +1274,7 @@ public static class tank_structure {
 		}
 
 		public override string get_descr(Tank tank) {
-			return string.Format ("{0} {3} module status by {1:F2} ({2:F2}) percent on start", k >= 1 ? "Increase" : "Decrease", Mathf.Abs ((k - 1) * 100), Mathf.Abs ((k - 1) * strength * 100), module_type == 0 ? "hull" : module_type == 1 ? "turret" : "barrel");
+			return string.Format ("{0} {3} module status by {1:F2} ({2:F2}) percent on start", k >= 1 ? "Increase" : "Decrease", Mathf.Abs ((k - 1) * 100), Mathf.Abs ((k - 1) * strength * 100), module_type == Module_Type.BODY ? "hull" : module_type == Module_Type.TOWER ? "turret" : "barrel");
 		}
 
 		public override void initiate() {
@@ -1292,15 +1292,15 @@ public static class tank_structure {
 			already_do = true;
 
 			switch (module_type) {
-			case 0: tank.body.status *= 1 + (k - 1) * strength;
+			case Module_Type.BODY: tank.body.status *= 1 + (k - 1) * strength;
 				break;
-			case 1: tank.tower.status *= 1 + (k - 1) * strength;
+			case Module_Type.TOWER: tank.tower.status *= 1 + (k - 1) * strength;
 				break;
-			case 2: tank.barrel.status *= 1 + (k - 1) * strength;
+			case Module_Type.BARREL: tank.barrel.status *= 1 + (k - 1) * strength;
 				break;
 			}
 
-			load_screeninfo.Make_BuffUse (get_name (), string.Format ("{0} {2} module status by {1:F1}%", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k - 1) * strength * 100, module_type == 0 ? "hull" : module_type == 1 ? "turret" : "barrel"), tank, 5);
+			load_screeninfo.Make_BuffUse (get_name (), string.Format ("{0} {2} module status by {1:F1}%", k >= 1 ? "Increase" : "Decrease", Mathf.Abs (k - 1) * strength * 100, module_type == Module_Type.BODY ? "hull" : module_type == Module_Type.TOWER ? "turret" : "barrel"), tank, 5);
 
 		}
 
